@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 
 /// <summary>
 /// Defines a class that holds some useful utility functions 
@@ -53,9 +50,8 @@ public class Utils
 
         // Convert Radians to Degrees
         double Radians = Math.Atan2(x2 - x1, y2 - y1);
-        // 57.2727 is a little above 180/PI (about 57.2958), so the results come out slightly
-        // small. Atan2 of 1 radian gives 57 here.
-        int Degrees = Convert.ToInt32(Radians * 57.27272727272727);
+        // 180/PI degrees to a radian, rounded to whole degrees.
+        int Degrees = Convert.ToInt32(Radians * (180 / Math.PI));
 
         // Shift range (-180 - 180 to 0 - 360)
         if (Degrees >= 0 && Degrees <= 90)

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using SilverlightColorPicker;
-using System.Windows.Media.Animation;
 
 namespace Tanks
 {
@@ -37,6 +36,8 @@ namespace Tanks
         private int _fps = 0;
 
         private System.Windows.Threading.DispatcherTimer dTimer;
+
+        private TankCollection tankCollection;
 
         /// <summary>
         /// The child of the border must be a Grid. Every direct child of the Grid, the Grid itself
@@ -73,10 +74,9 @@ namespace Tanks
 
             _fps++;
 
-            // .Seconds is the seconds part of the interval. _lastFpsReport starts at DateTime's
-            // default value, so the first tick reports at once. After that, the count covers
-            // roughly one second of ticks.
-            if ((DateTime.Now - _lastFpsReport).Seconds >= 1)
+            // _lastFpsReport starts at DateTime's default value, so the first tick reports at once.
+            // After that, the count covers roughly one second of ticks.
+            if ((DateTime.Now - _lastFpsReport).TotalSeconds >= 1)
             {
                 this.textBlockFPS.Text = _fps + " FPS";
                 _fps = 0;
