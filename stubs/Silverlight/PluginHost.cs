@@ -51,6 +51,18 @@ namespace Silverlight
         }
 
         /// <summary>
+        /// The element, if it and all above it are visible: a user can reach only those.
+        /// </summary>
+        private T FindShown<T>(string name) where T : FrameworkElement
+        {
+            T element = Find<T>(name);
+            for (UIElement above = element; above != null; above = above.VisualParent)
+                if (above.Visibility != Visibility.Visible)
+                    return null;
+            return element;
+        }
+
+        /// <summary>
         /// Runs one command line and returns what it prints. An unknown command or name prints
         /// one error line.
         /// </summary>
@@ -67,22 +79,22 @@ namespace Silverlight
                 case "":
                     return "";
                 case "click":
-                    Button button = Find<Button>(name);
+                    Button button = FindShown<Button>(name);
                     if (button == null)
-                        return Error("no button named " + name);
+                        return Error("no button named " + name + " is shown");
                     Guard(button.RaiseClick);
                     return "";
                 case "type":
-                    FrameworkElement named = Find<FrameworkElement>(name);
+                    FrameworkElement named = FindShown<FrameworkElement>(name);
                     TextBox textBox = named == null ? null : Descendants(named).OfType<TextBox>().FirstOrDefault();
                     if (textBox == null)
-                        return Error("no text box named " + name);
+                        return Error("no text box named " + name + " is shown");
                     textBox.Text = rest;
                     return "";
                 case "select":
-                    ListBox listBox = Find<ListBox>(name);
+                    ListBox listBox = FindShown<ListBox>(name);
                     if (listBox == null)
-                        return Error("no list named " + name);
+                        return Error("no list named " + name + " is shown");
                     if (!int.TryParse(rest, out number) || number < -1 || number >= listBox.Items.Count)
                         return Error("no item " + rest + " in " + name);
                     Guard(() => listBox.SelectedIndex = number);
