@@ -97,14 +97,7 @@ namespace System.Windows.Controls
         public UIElement Content
         {
             get { return _content; }
-            set
-            {
-                if (_content != null)
-                    _content.VisualParent = null;
-                _content = value;
-                if (_content != null)
-                    _content.VisualParent = this;
-            }
+            set { _content = Adopt(_content, value); }
         }
 
         internal override IEnumerable<UIElement> VisualChildren
@@ -123,14 +116,7 @@ namespace System.Windows.Controls
         public object Content
         {
             get { return _content; }
-            set
-            {
-                if (_content is UIElement)
-                    ((UIElement)_content).VisualParent = null;
-                _content = value;
-                if (_content is UIElement)
-                    ((UIElement)_content).VisualParent = this;
-            }
+            set { _content = Adopt(_content, value); }
         }
 
         internal override IEnumerable<UIElement> VisualChildren
@@ -303,14 +289,7 @@ namespace System.Windows.Controls
         public UIElement Child
         {
             get { return _child; }
-            set
-            {
-                if (_child != null)
-                    _child.VisualParent = null;
-                _child = value;
-                if (_child != null)
-                    _child.VisualParent = this;
-            }
+            set { _child = Adopt(_child, value); }
         }
 
         internal override IEnumerable<UIElement> VisualChildren

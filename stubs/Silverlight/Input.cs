@@ -29,7 +29,6 @@ namespace System.Windows.Input
         }
 
         public Key Key { get; private set; }
-        public bool Handled { get; set; }
     }
 }
 

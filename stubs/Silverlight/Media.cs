@@ -1,7 +1,6 @@
 // A stand-in for the Silverlight plug-in: the System.Windows.Media and System.Windows.Shapes classes
 // that src/ and its .xaml files use. It draws nothing.
 using System;
-using System.Globalization;
 
 namespace System.Windows.Media
 {
@@ -15,11 +14,6 @@ namespace System.Windows.Media
         public static Color FromArgb(byte a, byte r, byte g, byte b)
         {
             return new Color { A = a, R = r, G = g, B = b };
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "#{0:X2}{1:X2}{2:X2}{3:X2}", A, R, G, B);
         }
     }
 
@@ -42,10 +36,6 @@ namespace System.Windows.Media
 
     public sealed class SolidColorBrush : Brush
     {
-        public SolidColorBrush()
-        {
-        }
-
         public SolidColorBrush(Color color)
         {
             Color = color;

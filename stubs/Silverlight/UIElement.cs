@@ -134,6 +134,18 @@ namespace System.Windows
                 child.CollectHits(point, hits);
         }
 
+        /// <summary>
+        /// Makes this element the parent of a new single child in place of the old one.
+        /// </summary>
+        internal T Adopt<T>(object oldChild, T newChild)
+        {
+            if (oldChild is UIElement)
+                ((UIElement)oldChild).VisualParent = null;
+            if (newChild is UIElement)
+                ((UIElement)(object)newChild).VisualParent = this;
+            return newChild;
+        }
+
         internal virtual Size MeasureCore(Size availableSize)
         {
             return new Size(0, 0);
@@ -212,7 +224,6 @@ namespace System.Windows
         public ResourceDictionary Resources
         {
             get { return _resources ?? (_resources = new ResourceDictionary()); }
-            set { _resources = value; }
         }
 
         /// <summary>

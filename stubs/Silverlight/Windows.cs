@@ -64,14 +64,12 @@ namespace System.Windows
 
     public sealed class DependencyPropertyChangedEventArgs
     {
-        internal DependencyPropertyChangedEventArgs(DependencyProperty property, object oldValue, object newValue)
+        internal DependencyPropertyChangedEventArgs(object oldValue, object newValue)
         {
-            Property = property;
             OldValue = oldValue;
             NewValue = newValue;
         }
 
-        public DependencyProperty Property { get; private set; }
         public object OldValue { get; private set; }
         public object NewValue { get; private set; }
     }
@@ -91,7 +89,7 @@ namespace System.Windows
             object oldValue = GetValue(dp);
             _values[dp] = value;
             if (!Equals(oldValue, value) && dp.Metadata != null && dp.Metadata.PropertyChangedCallback != null)
-                dp.Metadata.PropertyChangedCallback(this, new DependencyPropertyChangedEventArgs(dp, oldValue, value));
+                dp.Metadata.PropertyChangedCallback(this, new DependencyPropertyChangedEventArgs(oldValue, value));
         }
     }
 
@@ -247,7 +245,7 @@ namespace System.Windows
         public event EventHandler Exit;
         public event EventHandler<ApplicationUnhandledExceptionEventArgs> UnhandledException;
 
-        public ResourceDictionary Resources { get; set; }
+        public ResourceDictionary Resources { get; private set; }
 
         /// <summary>
         /// The plug-in shows this element; it can be set only once.

@@ -31,6 +31,14 @@ namespace Tanks.Tests
             get { return Page.canvasTanks.Children.Cast<Tank>().ToList(); }
         }
 
+        /// <summary>
+        /// What the fields' current-value lines show.
+        /// </summary>
+        public static string[] CurrentValues(params SettableInput[] inputs)
+        {
+            return inputs.Select(input => input.textBlockCurrentVal.Text).ToArray();
+        }
+
         public void Run(params string[] lines)
         {
             foreach (string line in lines)

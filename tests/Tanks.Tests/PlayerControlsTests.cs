@@ -9,8 +9,8 @@ namespace Tanks.Tests
     {
         private static string[] CurrentKeys(Page page)
         {
-            return new[] { page.settableInputShoot, page.settableInputForward, page.settableInputBackward, page.settableInputLeft, page.settableInputRight }
-                .Select(input => input.textBlockCurrentVal.Text).ToArray();
+            return Game.CurrentValues(page.settableInputShoot, page.settableInputForward, page.settableInputBackward,
+                page.settableInputLeft, page.settableInputRight);
         }
 
         [Fact]

@@ -10,9 +10,8 @@ namespace Tanks.Tests
     {
         private static string[] CurrentValues(Page page)
         {
-            return new[] { page.settableInputTankName, page.settableInputNumBullets, page.settableInputMaxHealth,
-                page.settableInputXOffset, page.settableInputYOffset, page.settableInputAngleSpeed }
-                .Select(input => input.textBlockCurrentVal.Text).ToArray();
+            return Game.CurrentValues(page.settableInputTankName, page.settableInputNumBullets, page.settableInputMaxHealth,
+                page.settableInputXOffset, page.settableInputYOffset, page.settableInputAngleSpeed);
         }
 
         [Fact]
