@@ -548,7 +548,10 @@ namespace Tanks
                     if (!settableInputNumBullets.NewValue.Equals(string.Empty))
                     {
                         (this.listboxAddEditTanks.SelectedItem as Tank).NumberOfBullets = Convert.ToInt32(settableInputNumBullets.NewValue);
-                        // A changed bullet count gets a fresh bullet array sized to match.
+                        // A changed bullet count gets a fresh bullet array sized to match, and the
+                        // old bullets, flying or not, leave the canvas.
+                        foreach (BulletFire bltFire in (this.listboxAddEditTanks.SelectedItem as Tank).BltFire)
+                            this.canvasMain.Children.Remove(bltFire);
                         CreateBulletFire(this.listboxAddEditTanks.SelectedItem as Tank);
                     }
                 }
@@ -630,6 +633,8 @@ namespace Tanks
                 // That relies on tanks being added to all three in the same order, as the create
                 // handler does.
                 int index = this.listboxAddEditTanks.SelectedIndex;
+                foreach (BulletFire bltFire in (this.listboxAddEditTanks.SelectedItem as Tank).BltFire)
+                    this.canvasMain.Children.Remove(bltFire);
                 this.canvasTanks.Children.Remove(this.listboxAddEditTanks.SelectedItem as Tank);
                 this.wrapPanelPlayerStats.Children.RemoveAt(index);
                 this.tankCollection.TanksCollection.RemoveAt(index);

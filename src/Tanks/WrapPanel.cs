@@ -28,15 +28,34 @@ namespace Tanks
 
         /// <summary>
         /// Each child is measured against the full available size, so its DesiredSize is its
-        /// natural size within the panel.
+        /// natural size within the panel. The panel asks for the area its rows (or columns) take
+        /// when they wrap as ArrangeOverride wraps them.
         /// </summary>
         protected override Size MeasureOverride(Size availableSize)
         {
+            bool horizontal = this.Orientation == Orientation.Horizontal;
+            // The current row (or column): its length along the orientation, its breadth across it.
+            double lineLength = 0, lineBreadth = 0, longestLine = 0, linesBreadth = 0;
+            int i = 0;
+
             foreach (UIElement child in Children)
             {
                 child.Measure(new Size(availableSize.Width, availableSize.Height));
+
+                double length = horizontal ? child.DesiredSize.Width : child.DesiredSize.Height;
+                if (i > 0 && lineLength + length > (horizontal ? availableSize.Width : availableSize.Height))
+                {
+                    linesBreadth += lineBreadth;
+                    lineLength = 0;
+                    lineBreadth = 0;
+                }
+                lineLength += length;
+                lineBreadth = Math.Max(lineBreadth, horizontal ? child.DesiredSize.Height : child.DesiredSize.Width);
+                longestLine = Math.Max(longestLine, lineLength);
+                i++;
             }
-            return base.MeasureOverride(availableSize);
+            linesBreadth += lineBreadth;
+            return horizontal ? new Size(longestLine, linesBreadth) : new Size(linesBreadth, longestLine);
         }
 
         protected override Size ArrangeOverride(Size finalSize)

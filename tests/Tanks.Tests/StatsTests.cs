@@ -63,6 +63,12 @@ namespace Tanks.Tests
             panel.Orientation = Orientation.Vertical;
             game.Run("tick");
             Assert.Equal(new[] { new Point(0, 410), new Point(0, 485), new Point(140, 410), new Point(140, 485), new Point(280, 410) }, Positions());
+
+            // Without a set Height, the panel is as tall as its wrapped rows.
+            panel.Orientation = Orientation.Horizontal;
+            panel.Height = double.NaN;
+            game.Run("tick");
+            Assert.Equal(150, panel.ActualHeight);
         }
     }
 }
