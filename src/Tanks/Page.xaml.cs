@@ -548,11 +548,12 @@ namespace Tanks
                     if (!settableInputNumBullets.NewValue.Equals(string.Empty))
                     {
                         (this.listboxAddEditTanks.SelectedItem as Tank).NumberOfBullets = Convert.ToInt32(settableInputNumBullets.NewValue);
-                        // A changed bullet count gets a fresh bullet array sized to match, and the
-                        // old bullets, flying or not, leave the canvas.
-                        foreach (BulletFire bltFire in (this.listboxAddEditTanks.SelectedItem as Tank).BltFire)
-                            this.canvasMain.Children.Remove(bltFire);
+                        // A changed bullet count gets a fresh bullet array sized to match. Once it
+                        // exists, the old bullets, flying or not, leave the canvas.
+                        BulletFire[] oldBltFire = (this.listboxAddEditTanks.SelectedItem as Tank).BltFire;
                         CreateBulletFire(this.listboxAddEditTanks.SelectedItem as Tank);
+                        foreach (BulletFire bltFire in oldBltFire)
+                            this.canvasMain.Children.Remove(bltFire);
                     }
                 }
                 catch (Exception ex)
