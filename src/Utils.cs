@@ -23,7 +23,7 @@ public class Utils
         out double YSpeed)
     {
         // Convert to Radians
-        double DirectionRadians = Angle * 0.0174532925199433;  // (Math.PI/180)
+        double DirectionRadians = Angle * (Math.PI / 180);
 
         // determine velocity
         XSpeed = Velocity * Math.Cos(DirectionRadians);
@@ -111,12 +111,12 @@ public class Utils
             {
                 p1.X = i;
                 p1.Y = j;
-                // The cast expects HitTest to return a List. Both elements have to be hit at the
-                // same point, so overlapping transparent areas do not count as a collision.
-                List<UIElement> hits1 = (List<UIElement>)control1.HitTest(p1);
+                // Both elements have to be hit at the same point, so overlapping transparent areas
+                // do not count as a collision.
+                IEnumerable<UIElement> hits1 = control1.HitTest(p1);
                 if (hits1.Contains(controlElem1))
                 {
-                    List<UIElement> hits2 = (List<UIElement>)control2.HitTest(p1);
+                    IEnumerable<UIElement> hits2 = control2.HitTest(p1);
                     if (hits2.Contains(controlElem2))
                     {
                         hitting = true;
