@@ -96,9 +96,9 @@ namespace Tanks
             //For the vertical orientation.
             else
             {
-                // In this branch it holds the widest child of the current column, which sets where
-                // the next column starts.
-                double tallestChild = 0;
+                // Width of the widest child in the current column. The next column starts to its
+                // right, and it resets at each wrap.
+                double widestChild = 0;
 
                 foreach (UIElement child in Children)
                 {
@@ -106,8 +106,8 @@ namespace Tanks
                                        new Point(nextPosition.X + child.DesiredSize.Width,
                                               nextPosition.Y + child.DesiredSize.Height)));
 
-                    if (child.DesiredSize.Width > tallestChild)
-                        tallestChild = child.DesiredSize.Width;
+                    if (child.DesiredSize.Width > widestChild)
+                        widestChild = child.DesiredSize.Width;
 
                     nextPosition.Y += child.DesiredSize.Height;
 
@@ -116,8 +116,8 @@ namespace Tanks
                         if (nextPosition.Y + Children[i + 1].DesiredSize.Height > finalSize.Height)
                         {
                             nextPosition.Y = 0;
-                            nextPosition.X += tallestChild;
-                            tallestChild = 0;
+                            nextPosition.X += widestChild;
+                            widestChild = 0;
                         }
 
                     i++;
