@@ -43,15 +43,15 @@ namespace Tanks
         /// The child of the border must be a Grid. Every direct child of the Grid, the Grid itself
         /// and the border all receive the same visibility.
         /// </summary>
-        private void SetVisibilityOfAll(Border brder, Visibility visi)
+        private void SetVisibilityOfAll(Border border, Visibility visibility)
         {
-            Grid gri = brder.Child as Grid;
+            Grid grid = border.Child as Grid;
             
-            foreach (UIElement elem in gri.Children)
-                elem.Visibility = visi;
+            foreach (UIElement elem in grid.Children)
+                elem.Visibility = visibility;
 
-            gri.Visibility = visi;
-            brder.Visibility = visi;
+            grid.Visibility = visibility;
+            border.Visibility = visibility;
         }
 
         /// <summary>
@@ -84,7 +84,7 @@ namespace Tanks
             }
         }
 
-        double _tankXSpeed, _tankYSpeed,
+        double _bulletXSpeed, _bulletYSpeed,
                              _tankXDiff, _tankYDiff,
                              _tankOldX, _tankOldY;
         private void MoveTank()
@@ -294,9 +294,9 @@ namespace Tanks
                     {
                         if (bltFire.IsActive)
                         {
-                            Utils.CalculateMovement(bltFire.Direction, bltFire.Velocity, out _tankXSpeed, out _tankYSpeed);
-                            bltFire.XSpeed = _tankXSpeed;
-                            bltFire.YSpeed = _tankYSpeed;
+                            Utils.CalculateMovement(bltFire.Direction, bltFire.Velocity, out _bulletXSpeed, out _bulletYSpeed);
+                            bltFire.XSpeed = _bulletXSpeed;
+                            bltFire.YSpeed = _bulletYSpeed;
 
                             // The edge test uses the position from before this tick's step. A
                             // bullet switched off here is still moved once more below.
@@ -514,7 +514,7 @@ namespace Tanks
                 ClearOldTankValuesVisually();
                 // New tanks get the arrow keys and space, so they share controls until these are
                 // changed.
-                SetDefaultKeyboarControls(tank);
+                SetDefaultKeyboardControls(tank);
                 CreateBulletFire(tank);
                 // Health is set to full after the bullet setup, from the maximum parsed above. The
                 // default is 100.
@@ -774,7 +774,7 @@ namespace Tanks
             }
         }
 
-        private void buttonCloseColorPicker_Click(object sende, RoutedEventArgs e)
+        private void buttonCloseColorPicker_Click(object sender, RoutedEventArgs e)
         {
             SetVisibilityOfAll(borderColorPicker, Visibility.Collapsed);
         }
@@ -872,7 +872,7 @@ namespace Tanks
             settableInputAngleSpeed.ClearNewValueTextBox();
         }
 
-        private void SetDefaultKeyboarControls(Tank tanky)
+        private void SetDefaultKeyboardControls(Tank tanky)
         {
             tanky.FireKey = Key.Space;
             tanky.ForwardKey = Key.Up;
@@ -885,12 +885,12 @@ namespace Tanks
         /// The first error is written without a separator. Later ones are joined with '\r', giving
         /// one line per failed field.
         /// </summary>
-        private string setupErrorMsg(string valWithEror, string errorMsg, string exMsg)
+        private string setupErrorMsg(string valWithError, string errorMsg, string exMsg)
         {
             if (errorMsg == "")
-                return errorMsg = errorMsg + valWithEror + ": " + exMsg;
+                return errorMsg = errorMsg + valWithError + ": " + exMsg;
             else
-                return errorMsg = errorMsg + '\r' + valWithEror + ": " + exMsg;
+                return errorMsg = errorMsg + '\r' + valWithError + ": " + exMsg;
         }
 
 
