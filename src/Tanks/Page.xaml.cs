@@ -888,9 +888,9 @@ namespace Tanks
         private string setupErrorMsg(string valWithError, string errorMsg, string exMsg)
         {
             if (errorMsg == "")
-                return errorMsg = errorMsg + valWithError + ": " + exMsg;
+                return errorMsg + valWithError + ": " + exMsg;
             else
-                return errorMsg = errorMsg + '\r' + valWithError + ": " + exMsg;
+                return errorMsg + '\r' + valWithError + ": " + exMsg;
         }
 
 
